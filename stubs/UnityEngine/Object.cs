@@ -43,11 +43,6 @@ namespace UnityEngine
 			return base.GetHashCode();
 		}
 
-		public override string ToString()
-		{
-			return name;
-		}
-
 		internal bool PendingDestroy
 		{
 			get { return m_destroyFrame >= 0 && m_destroyFrame <= Engine.s_frame; }
