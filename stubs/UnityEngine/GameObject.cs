@@ -34,7 +34,7 @@ namespace UnityEngine
 				Transform root = transform;
 				while (root.m_parent != null)
 					root = root.m_parent;
-				return !m_destroyed && !root.gameObject.m_isAsset;
+				return !root.gameObject.m_isAsset;
 			}
 		}
 

@@ -200,10 +200,7 @@ namespace UnityEngine
 		static void Send(Collider2D target, string strMessage, object arg)
 		{
 			foreach (Component c in target.gameObject.m_components.ToList())
-			{
-				if (!c.m_destroyed)
-					Engine.Call(c, strMessage, arg);
-			}
+				Engine.Call(c, strMessage, arg);
 		}
 
 		static bool CameDown(Collider2D mine, Rigidbody2D body, Collider2D other)
