@@ -93,7 +93,7 @@ namespace UnityEngine
 
 		static List<Collider2D> Colliders()
 		{
-			return Engine.SceneObjects().SelectMany(go => go.m_components.OfType<Collider2D>()).Where(c => c.enabled).ToList();
+			return Object.FindObjectsOfType<Collider2D>().Where(c => c.enabled).ToList();
 		}
 
 		/// <summary>
@@ -101,7 +101,7 @@ namespace UnityEngine
 		/// </summary>
 		public static Collider2D[] OverlapCircleAll(Vector2 point, float fRadius, int iLayerMask)
 		{
-			return Colliders().Where(c => (iLayerMask & 1 << c.gameObject.layer) != 0 && Distance(c.bounds, point) <= fRadius).ToArray();
+			return OnLayers(iLayerMask).Where(c => Distance(c.bounds, point) <= fRadius).ToArray();
 		}
 
 		/// <summary>
@@ -111,7 +111,12 @@ namespace UnityEngine
 		public static Collider2D[] OverlapAreaAll(Vector2 pointA, Vector2 pointB, int iLayerMask)
 		{
 			Bounds area = new Bounds((pointA + pointB) / 2, new Vector2(Mathf.Abs(pointB.x - pointA.x), Mathf.Abs(pointB.y - pointA.y)));
-			return Colliders().Where(c => (iLayerMask & 1 << c.gameObject.layer) != 0 && Touching(c.bounds, area, 0)).ToArray();
+			return OnLayers(iLayerMask).Where(c => Touching(c.bounds, area, 0)).ToArray();
+		}
+
+		static IEnumerable<Collider2D> OnLayers(int iLayerMask)
+		{
+			return Colliders().Where(c => (iLayerMask & 1 << c.gameObject.layer) != 0);
 		}
 
 		static float Distance(Bounds b, Vector2 point)
