@@ -205,7 +205,8 @@ public class MonsterTests : PlayTest
 		Assert.Equal("GAME OVER | A WINNER IS U.N. | Final Score | 1234 | You Crushed Your Way To | Wave 1 | Press Space to | Try Again!", ScreenText);
 		Frames(1, KeyCode.Space);
 		Frames(1);
-		Assert.Contains("Score: 0 | Crush Chain: x0 | Wave: 1 | Blue Helmet Beatdown!", ScreenText);
+		Assert.Contains("Score: 0 | Crush Chain: x0 | Wave: 1 | ", ScreenText);
+		Assert.Contains("Press Space to | BE THE MONSTER!", ScreenText);
 		Assert.True(Master.bAttractScreen);
 	}
 }

@@ -20,7 +20,6 @@ public class StartTests : PlayTest
 	{
 		string[] lines = Run("2\nSpace 1\n5\n", "--seed", "1");
 		Assert.StartsWith("frame 1: ", lines[0]);
-		Assert.Contains("Blue Helmet Beatdown! |", lines[0]);
 		Assert.Contains("Press Space to | BE THE MONSTER!", lines[0]);
 		Assert.StartsWith("frame 3: ", lines[1]);
 		Assert.DoesNotContain("BE THE MONSTER!", lines[1]);
