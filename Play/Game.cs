@@ -22,6 +22,14 @@ public static class Game
 	}
 
 	/// <summary>
+	/// The frame's screen text as the start prints it.
+	/// </summary>
+	public static string ScreenLine
+	{
+		get { return string.Join(" | ", Engine.ScreenText); }
+	}
+
+	/// <summary>
 	/// The layer names, and the layers that ignore each other: NoCollide ignores all, player shots
 	/// ignore the player and each other, monster shots ignore monsters, cages and each other.
 	/// </summary>

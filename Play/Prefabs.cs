@@ -126,7 +126,7 @@ public static class Prefabs
 		chopper.GetComponent<Rigidbody2D>().gravityScale = 0;
 
 		EnemyJet jet = Enemy<EnemyJet>("enemy_jet", 1.6f, 0.6f, 2, 12, Gun(enemyShot, 2, 0.1f, 1));
-		jet.ALART = (GameObject)Resources.Load("MineWarning");
+		jet.ALART = Load("MineWarning");
 		jet.GetComponent<Rigidbody2D>().gravityScale = 0;
 	}
 
@@ -140,7 +140,7 @@ public static class Prefabs
 		Enemy<BossTurret>("boss_turret", 0.8f, 0.8f, 3, 0, Gun(enemyShot, 3, 0.15f, 2));
 		Enemy<EnemyController>("boss_bomb_hatch", 0.8f, 0.8f, 3, 0, Gun(bomb, 1, 0, 2.5f));
 		foreach (string strPart in new[] { "boss_nose", "boss_turret", "boss_bomb_hatch" })
-			((GameObject)Resources.Load(strPart)).GetComponent<Rigidbody2D>().isKinematic = true;
+			Load(strPart).GetComponent<Rigidbody2D>().isKinematic = true;
 	}
 
 	/// <summary>
@@ -214,6 +214,14 @@ public static class Prefabs
 		boom.FoomSprites = Art("foom_1", "foom_2", "foom_3");
 		boom.fLifeTime = 0.5f;
 		boom.fFrameTime = 0.1f;
+	}
+
+	/// <summary>
+	/// The prefab registered under the name, as the scripts load it.
+	/// </summary>
+	public static GameObject Load(string strName)
+	{
+		return (GameObject)Resources.Load(strName);
 	}
 
 	/// <summary>

@@ -58,7 +58,7 @@ public static class Program
 			for (int i = 0; i < iFrames && !Application.hasQuit; i++)
 			{
 				Engine.Frame(keys);
-				string strScreen = string.Join(" | ", Engine.ScreenText);
+				string strScreen = Game.ScreenLine;
 				if (strScreen != strShown)
 					output.WriteLine("frame " + Engine.FrameCount + ": " + strScreen);
 				strShown = strScreen;

@@ -11,7 +11,7 @@ public static class Scene
 		new GameObject("Main Camera").AddComponent<Camera>();
 
 		MasterControllerScript mcs = new GameObject("MasterController").AddComponent<MasterControllerScript>();
-		mcs.GroundBlockTypePrefabs = new[] { Load("ground_block"), Load("ground_mine"), Load("ground_wide") };
+		mcs.GroundBlockTypePrefabs = new[] { Prefabs.Load("ground_block"), Prefabs.Load("ground_mine"), Prefabs.Load("ground_wide") };
 		mcs.fGroundMovespeedBase = 5;
 		mcs.iWhatWaveIsIt = iWave;
 		mcs.bJimAFK = bAfk;
@@ -26,23 +26,18 @@ public static class Scene
 		PlayerController pc = player.AddComponent<PlayerController>();
 		pc.collisionFeet = new[] { Prefabs.Child(player, "feet", new Vector3(0, -0.55f, 0), "Player") };
 		pc.m_whatIsGround = LayerMask.GetMask("Ground");
-		pc.Attack = Prefabs.Gun(Load("player_shot"), 3, 0.1f, 0.4f);
+		pc.Attack = Prefabs.Gun(Prefabs.Load("player_shot"), 3, 0.1f, 0.4f);
 		pc.MaxHealth = 3;
 		pc.texHeartIcon = new Texture { name = "heart" };
 		pc.fontStyle = new GUIStyle();
 		pc.fontStyle.normal.textColor = Color.white;
 		pc.idleSprites = Prefabs.Art("monster_1", "monster_2");
 		pc.injuredSprites = Prefabs.Art("monster_hurt");
-		pc.DoubleJumpParticle = Load("double_jump_dust");
-		pc.PeachFloatParticle = Load("peach_float_sparkle");
+		pc.DoubleJumpParticle = Prefabs.Load("double_jump_dust");
+		pc.PeachFloatParticle = Prefabs.Load("peach_float_sparkle");
 
 		GameObject waveInfo = new GameObject("WaveInfoSprite");
 		waveInfo.AddComponent<SpriteRenderer>().enabled = false;
 		waveInfo.AddComponent<WaveInfoManager>().WaveInfoSprites = Prefabs.Art("wave_1", "wave_2", "wave_3", "wave_4", "wave_5", "wave_6", "wave_7", "wave_8");
-	}
-
-	static GameObject Load(string strName)
-	{
-		return (GameObject)Resources.Load(strName);
 	}
 }

@@ -22,7 +22,7 @@ public abstract class PlayTest
 
 	protected static string ScreenText
 	{
-		get { return string.Join(" | ", Engine.ScreenText); }
+		get { return Game.ScreenLine; }
 	}
 
 	protected static void Frames(int iFrames, params KeyCode[] keys)
