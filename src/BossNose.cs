@@ -80,7 +80,7 @@ public class BossNose : EnemyController
         for (int i = 0; i < attachedGuns.Count; ++i)
         {
             if (attachedGuns[i] == null)
-                attachedGuns.RemoveAt(i);
+                attachedGuns.RemoveAt(i--);
         }
 
         // This check runs every frame, so the score is guarded by ActiveBoss to pay out only once.

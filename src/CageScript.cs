@@ -33,12 +33,20 @@ public class CageScript : EnemyFloating
         }
 
         // Each path that removes a cage must undo this count; Died and the off-screen exit both
-        // do.
-        mcs.ActiveCages++;
+        // do. A cage that base Start removes at once, below y = -10, is not counted.
+        if (transform.position.y >= -10.0f)
+            mcs.ActiveCages++;
     }
 
     public override void Died()
     {
+        if (bHandledDead)
+        {
+            return;
+        }
+
+        bHandledDead = true;
+
         for (int i = 0; i < 9; ++i)
         {
             GameObject go = (GameObject)Instantiate(CageShrapnel);
@@ -85,8 +93,9 @@ public class CageScript : EnemyFloating
 
         base.UpdateMotion();
         // Off-screen to the left cages are removed with no ally released and no score.
-        if (transform.position.x < -8)
+        if (transform.position.x < -8 && !bHandledDead)
         {
+            bHandledDead = true;
             mcs.ActiveCages--;
             Destroy(gameObject);
         }

@@ -235,7 +235,7 @@ public class EnemyController : MonoBehaviour
             return;
         }
 
-        if (currentSpriteCollection == null)
+        if (currentSpriteCollection == null || currentSpriteCollection.Length == 0)
         {
             return;
         }

@@ -22,10 +22,10 @@ public class GroundBlockMovementScript : MonoBehaviour
 	{
 		Vector3 pos = transform.position;
 		// The first frame moves twice as far, presumably to line up with blocks already scrolling.
-		pos.x -= mcs.GetGroundMoveSpeed() * Time.fixedDeltaTime;
+		pos.x -= mcs.GetGroundMoveSpeed() * Time.deltaTime;
 		if(!bMadeFirstMove)
 		{
-			pos.x -= mcs.GetGroundMoveSpeed() * Time.fixedDeltaTime;
+			pos.x -= mcs.GetGroundMoveSpeed() * Time.deltaTime;
 			bMadeFirstMove = true;
 		}
 		// Removed once fully past the left edge; wider blocks go further, e.g. width 4 at x below

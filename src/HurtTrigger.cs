@@ -48,11 +48,13 @@ public class HurtTrigger : MonoBehaviour
 
 	void HandleTouchPlayer(Collider2D other)
 	{
-		// The delay is reset but never checked, so damage is applied on every touch.
+		// A touch within the delay of the last one does nothing.
 		if(m_fFireDelay <= 0)
 		{
 			m_fFireDelay = DelayBetweenFiring;
 		}
+		else
+			return;
 		
 		PlayerController p = other.GetComponent<PlayerController>();
 

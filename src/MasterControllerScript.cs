@@ -69,12 +69,13 @@ public class MasterControllerScript : MonoBehaviour {
 
 			GameObject newPlayer = Instantiate(PlayerPrefab) as GameObject;
 
-			// Renamed so the Find below locates the new instance.
+			// Renamed so the scripts that Find "TestMans" locate the new instance. The old one is
+			// destroyed only at the frame's end, so Find could still return it here.
 			newPlayer.name = "TestMans";
+			playerScript = newPlayer.GetComponent < PlayerController > ();
 		}
-
-
-		playerScript = GameObject.Find("TestMans").GetComponent < PlayerController > ();
+		else
+			playerScript = GameObject.Find("TestMans").GetComponent < PlayerController > ();
 
 		// Restarting resets the wave, score and counter. A count of 0 skips the lead-in gap.
 		iWhatWaveIsIt = 1;
@@ -1135,7 +1136,7 @@ public class MasterControllerScript : MonoBehaviour {
 		}
 
 		//send the player a little farther each round
-		if( iBlockCountThisWave > 120 + (iWhatWaveIsIt - 70) )
+		if( iBlockCountThisWave > 120 + (iWhatWaveIsIt - 7) )
 			IncrementWave();
 	}
 

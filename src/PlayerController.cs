@@ -23,6 +23,8 @@ public class PlayerController : MonoBehaviour
 	public LayerMask m_whatIsGround;
 	private bool bOnGround;
 	private int iJumpCounter = 0;
+	// An air jump needs a fresh press of jump, so holding it to float does not spend it.
+	private bool bJumpHeldLastFrame;
 	/// <summary>
 	/// While above zero, feet contacts neither count as ground nor reset the jump counter, so the
 	/// jump that just started isn't cancelled by the ground it is leaving.
@@ -304,7 +306,7 @@ public class PlayerController : MonoBehaviour
 		
 		//only animate at the defined rate
 		if(fAnimTimer > 0) return;
-		if(currentSpriteCollection == null) return;
+		if(currentSpriteCollection == null || currentSpriteCollection.Length == 0) return;
 		
 		//loop the animation
 		if(iSpriteIndex >= currentSpriteCollection.Count()) iSpriteIndex = 0;	
@@ -529,11 +531,12 @@ public class PlayerController : MonoBehaviour
 				HandlePeachFloatLogic();
 			}
 			
-			if((bJumpInput && iJumpCounter<2) && fHackAssNoJumpDelay<=0)
+			if((bJumpInput && iJumpCounter<2) && fHackAssNoJumpDelay<=0 && (iJumpCounter==0 || !bJumpHeldLastFrame))
 			{
 				HandleJumpLogic();
 			}
 		}
+		bJumpHeldLastFrame = bJumpInput;
 		
 		if(bMoveInput)
 		{		

@@ -74,7 +74,7 @@ public class Projectile : MonoBehaviour
 		if(fAnimTimer > 0) fAnimTimer -= Time.deltaTime;
 		if(fAnimTimer > 0) return;
 		
-		if(currentSpriteCollection == null) return;
+		if(currentSpriteCollection == null || currentSpriteCollection.Length == 0) return;
 		
 		//loop the animation
 		if(iSpriteIndex >= currentSpriteCollection.Count()) iSpriteIndex = 0;	

@@ -17,6 +17,7 @@ public class EnemyTests : PlayTest
 	{
 		Begin();
 		EnemyController tank = Spawn("enemy_tank", 4, -2).GetComponent<EnemyController>();
+		tank.idleSprites = new Sprite[0];
 		Frames(60);
 		Assert.Equal(-2.9f, tank.transform.position.y, 1);
 		Assert.True(tank.transform.position.x < 3);

@@ -31,6 +31,13 @@ public class MasterControllerTests : PlayTest
 			strStages += Master.bIsBossStage ? "B" : Master.bIsBonusStage ? "+" : "r";
 			if (Master.bIsBossStage)
 				Assert.NotNull(Master.ActiveBoss);
+			else if (!Master.bIsBonusStage)
+			{
+				// A regular stage lasts one block longer each wave: 121 blocks at wave 8.
+				Master.iBlockCountThisWave = 120 + iWave - 8;
+				Master.GenerateNewBlockAtTail(new Vector2(20, -4));
+				Assert.Equal(iWave, Master.iWhatWaveIsIt);
+			}
 			Master.IncrementWave();
 		}
 		Assert.Equal("rB+rrrB+", strStages);

@@ -139,11 +139,15 @@ public class MonsterTests : PlayTest
 		Begin();
 		Projectile down = Shoot(0, -3, new Vector2(0, -1));
 		Projectile up = Shoot(0, -2, new Vector2(-0.1f, 1));
+		Projectile bare = Shoot(0, -2, new Vector2(0.1f, 1));
+		bare.idleSprites = new Sprite[0];
 		Frames(5);
 		Assert.True(down == null);
 		Assert.False(up == null);
+		Assert.True(bare.transform.position.y > -2);
 		Frames(100);
 		Assert.True(up == null);
+		Assert.True(bare == null);
 	}
 
 	[Fact]
@@ -151,6 +155,7 @@ public class MonsterTests : PlayTest
 	{
 		Begin();
 		SpriteRenderer sprite = Player.GetComponent<SpriteRenderer>();
+		Player.injuredSprites = new Sprite[0];
 		bool bHidden = false;
 		string strHealth = "";
 		foreach (float x in new[] { 0, 0.5f, 0, 0 })
@@ -208,5 +213,11 @@ public class MonsterTests : PlayTest
 		Assert.Contains("Score: 0 | Crush Chain: x0 | Wave: 1 | ", ScreenText);
 		Assert.Contains("Press Space to | BE THE MONSTER!", ScreenText);
 		Assert.True(Master.bAttractScreen);
+
+		// SpawnNewPlayer holds the new monster, not the old one that is destroyed at the frame's end.
+		Master.PlayerPrefab = Player.gameObject;
+		Master.SpawnNewPlayer();
+		Frames(1);
+		Assert.Same(Player, Field(Master, "playerScript"));
 	}
 }
