@@ -88,7 +88,7 @@ public class BossNose : EnemyController
         {
             for (int i = 0; i < 20; ++i)
             {
-                GameObject boom = (GameObject)Instantiate(ParticleOnTurretsFromDamageTransfer);
+                GameObject boom = Instantiate(ParticleOnTurretsFromDamageTransfer);
 
                 Vector3 pos = transform.position;
                 pos.x += Random.value * 3;
@@ -131,7 +131,7 @@ public class BossNose : EnemyController
 
             enemy.TakeDamage(fDamage);
 
-            GameObject boom = (GameObject)Instantiate(ParticleOnTurretsFromDamageTransfer);
+            GameObject boom = Instantiate(ParticleOnTurretsFromDamageTransfer);
 
             boom.transform.position = enemy.transform.position;
 

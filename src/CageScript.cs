@@ -49,7 +49,7 @@ public class CageScript : EnemyFloating
 
         for (int i = 0; i < 9; ++i)
         {
-            GameObject go = (GameObject)Instantiate(CageShrapnel);
+            GameObject go = Instantiate(CageShrapnel);
 
             go.transform.position = transform.position;
 

@@ -46,7 +46,7 @@ public class CrushableBuilding : MonoBehaviour
 
             for(int i = 0; i < 4; ++i)
             {
-                GameObject go =  (GameObject)Instantiate(CrushedParticle);
+                GameObject go = Instantiate(CrushedParticle);
                 go.transform.position = pos;
                 pos.x += 0.5f;
                 pos.y += -0.2f + 0.4f * Random.value; 
@@ -56,7 +56,7 @@ public class CrushableBuilding : MonoBehaviour
         }
         else
         {
-            GameObject go =  (GameObject)Instantiate(CrushedParticle);
+            GameObject go = Instantiate(CrushedParticle);
            go.transform.position = pos;
            pos.x += 0.5f;
            pos.y += -0.2f + 0.4f * Random.value; 

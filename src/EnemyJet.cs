@@ -14,7 +14,7 @@ public class EnemyJet : EnemyController
 	protected override void Start()
 	{
 		base.Start();
-		m_alart = GameObject.Instantiate(ALART) as GameObject;
+		m_alart = GameObject.Instantiate(ALART);
 		vAlartPos = Vector3.zero;
 	}
 

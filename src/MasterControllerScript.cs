@@ -67,7 +67,7 @@ public class MasterControllerScript : MonoBehaviour {
 			
 		        Object.Destroy(playerScript);
 
-			GameObject newPlayer = Instantiate(PlayerPrefab) as GameObject;
+			GameObject newPlayer = Instantiate(PlayerPrefab);
 
 			// Renamed so the scripts that Find "TestMans" locate the new instance. The old one is
 			// destroyed only at the frame's end, so Find could still return it here.
@@ -159,7 +159,7 @@ public class MasterControllerScript : MonoBehaviour {
 		// Twelve 2-unit blocks fill x = 0.1 to 22.1. The last one becomes the tail for Update.
 		for( int j = 0; j < 12; j++ )
 		{
-			GameObject newBlock = Instantiate(GroundBlockTypePrefabs[0]) as GameObject;
+			GameObject newBlock = Instantiate(GroundBlockTypePrefabs[0]);
 			newBlock.transform.position = vInitialPosition;
 			vInitialPosition.x += 2.0f;
 			LastPlacedBlock = newBlock.GetComponent<GroundBlockMovementScript>();
@@ -264,7 +264,7 @@ public class MasterControllerScript : MonoBehaviour {
 		// Ground height jitters by up to ±0.05 around -4 before the prefab's own offset.
 		newBlockPosition.y = -4.0f + Random.value * 0.1f - 0.05f;
 
-		GameObject newBlock = Instantiate(GroundBlockTypePrefabs[iBlockID]) as GameObject;
+		GameObject newBlock = Instantiate(GroundBlockTypePrefabs[iBlockID]);
 		GroundBlockMovementScript grNew = newBlock.GetComponent<GroundBlockMovementScript>();
 
 		newBlockPosition.x += grNew.WidthInUnits * 0.5f;
@@ -432,9 +432,7 @@ public class MasterControllerScript : MonoBehaviour {
 		BossNose noseBrain = nose.GetComponent<BossNose>();
 
 
-		GameObject gun = null;
-
-		gun = Instantiate(Resources.Load("boss_turret")) as GameObject;
+		GameObject gun = Instantiate(Resources.Load("boss_turret")) as GameObject;
 		gun.transform.position = new Vector3(vLoc.x - 1.5f, vLoc.y + 0.5f, -1.5f);
 		noseBrain.AttachGunToMe(gun);
 

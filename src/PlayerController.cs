@@ -625,7 +625,7 @@ public class PlayerController : MonoBehaviour
 			//air jump
 			
 			//simulate our gayly designed leg jostling via physics with a particle system
-			GameObject boost = Instantiate(DoubleJumpParticle) as GameObject;
+			GameObject boost = Instantiate(DoubleJumpParticle);
 			boost.transform.position = transform.position;
 			Destroy(boost, 1.0f);
 			
@@ -650,7 +650,7 @@ public class PlayerController : MonoBehaviour
 			if(boundPeachFloatParticle == null)
 			{
 				//create cool particle effect
-				boundPeachFloatParticle = Instantiate(PeachFloatParticle) as GameObject;
+				boundPeachFloatParticle = Instantiate(PeachFloatParticle);
 				boundPeachFloatParticle.transform.position = transform.position;
 				
 				//follow me for a second

@@ -89,7 +89,7 @@ public class Projectile : MonoBehaviour
 	{
 		if(ParticleOnImpact != null)
 		{
-			GameObject bloodTemp = Instantiate(ParticleOnImpact) as GameObject;
+			GameObject bloodTemp = Instantiate(ParticleOnImpact);
 			bloodTemp.transform.position = transform.position;
 			Destroy(bloodTemp, 2);
 		}

@@ -75,7 +75,7 @@ public class ShotInfo
 		// shot spacing gates it.
 		if(fBetweenBurstsTimer <= 0 && fBetweenShotsTimer <= 0)
 		{
-			GameObject go = GameObject.Instantiate(ProjectileToFire) as GameObject;
+			GameObject go = GameObject.Instantiate(ProjectileToFire);
 			go.transform.position = vOrigin;
 			
 			Projectile p = go.GetComponent<Projectile>();
