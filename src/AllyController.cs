@@ -76,20 +76,20 @@ public class AllyController : EnemyController
 
     void HeadTowardPlayer()
     {
-        Vector3 vAlly = playerScript.transform.position;
+        Vector3 vPlayer = playerScript.transform.position;
 
-        Vector3 vector = vAlly - transform.position;
+        Vector3 vToPlayer = vPlayer - transform.position;
         
 
         // Squared distance is taken before normalising, so the attach check below compares against
         // radius squared.
-        float fDist = vector.sqrMagnitude;
+        float fDist = vToPlayer.sqrMagnitude;
 
-        vector.Normalize();
+        vToPlayer.Normalize();
 
         Vector3 vCurrent = transform.position;
         // Moves at a fixed speed, so it can overshoot and wobble but still closes within 0.25.
-        vCurrent += vector * MoveTowardPlayerSpeed * Time.deltaTime;
+        vCurrent += vToPlayer * MoveTowardPlayerSpeed * Time.deltaTime;
         transform.position = vCurrent;
 
         float radius = .25f;

@@ -103,10 +103,10 @@ public class CageScript : EnemyFloating
 
     public override void OnCollisionEnter2D(Collision2D other)
     {
-        PlayerController poptop = other.gameObject.GetComponent<PlayerController>();
-        if (poptop != null)
+        PlayerController player = other.gameObject.GetComponent<PlayerController>();
+        if (player != null)
         {
-            Rigidbody2D rb = poptop.GetComponent<Rigidbody2D>();
+            Rigidbody2D rb = player.GetComponent<Rigidbody2D>();
             // Only a player landing from above breaks the cage; side contact does nothing.
             if (rb.transform.position.y > transform.position.y)
             {

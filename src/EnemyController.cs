@@ -161,9 +161,9 @@ public class EnemyController : MonoBehaviour
 
     public virtual void StayVertical()
     {
-        Vector3 vSomething = transform.rotation.eulerAngles;
-        vSomething.z = 0;
-        transform.rotation = Quaternion.Euler(vSomething);
+        Vector3 vRotation = transform.rotation.eulerAngles;
+        vRotation.z = 0;
+        transform.rotation = Quaternion.Euler(vRotation);
     }
 
     /// <summary>
@@ -276,19 +276,19 @@ public class EnemyController : MonoBehaviour
 
     public virtual void OnCollisionEnter2D(Collision2D other)
     {
-        PlayerController poptop = other.gameObject.GetComponent<PlayerController>();
-        if (poptop != null)
+        PlayerController player = other.gameObject.GetComponent<PlayerController>();
+        if (player != null)
         {
             // A player landing from above hurts the enemy; a side hit or any static obstacle hurts
             // the player instead.
-            if (!bStaticObstacle && poptop.transform.position.y > transform.position.y)
+            if (!bStaticObstacle && player.transform.position.y > transform.position.y)
             {
                 TakeDamage(3f);
             }
             else
-                poptop.TakeDamage(1);
+                player.TakeDamage(1);
 
-            Rigidbody2D rb = poptop.GetComponent<Rigidbody2D>();
+            Rigidbody2D rb = player.GetComponent<Rigidbody2D>();
             if (rb != null)
             {
                 rb.AddForce(new Vector2(0, 400.0f));

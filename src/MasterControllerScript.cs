@@ -258,8 +258,9 @@ public class MasterControllerScript : MonoBehaviour {
 
 	Vector3 SpawnNewBlock( int iBlockID, Vector3 newBlockPosition)
 	{
-		// vOldPos is the centre of the previous block. Half its width plus half the new width puts
-		// the edges flush. For example, widths 2 and 4 from x = 10 put the new centre at 13.
+		// newBlockPosition comes in as the centre of the previous block. Half its width plus half
+		// the new width puts the edges flush. For example, widths 2 and 4 from x = 10 put the new
+		// centre at 13.
 		newBlockPosition.x += LastPlacedBlock.WidthInUnits/2.0f;
 		// Ground height jitters by up to ±0.05 around -4 before the prefab's own offset.
 		newBlockPosition.y = -4.0f + Random.value * 0.1f - 0.05f;

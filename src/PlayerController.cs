@@ -436,9 +436,9 @@ public class PlayerController : MonoBehaviour
 			// Falling below y -5 puts the player back at y 2 rather than killing it.
 			if(transform.position.y<-5)
 			{
-				Vector3 vSpecialThing = transform.position;
-				vSpecialThing.y = 2;
-				transform.position = vSpecialThing;
+				Vector3 vCaughtPosition = transform.position;
+				vCaughtPosition.y = 2;
+				transform.position = vCaughtPosition;
 				bOnGround = false;
 			}
 		}
