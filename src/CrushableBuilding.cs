@@ -80,9 +80,6 @@ public class CrushableBuilding : MonoBehaviour
         if (other.gameObject.layer == LayerMask.NameToLayer("Player") || other.gameObject.layer == LayerMask.NameToLayer("PlayerProjectile"))
         {
             Debug.LogWarning("Shot or player'd!!");
-            Projectile proj = other.GetComponent<Projectile>();
-
-           
         }
     }
 
